@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -73,29 +72,15 @@ public static class Program
 		Console.WriteLine( "ball at {0:F0} {1:F0}, goal at {2:F0} {3:F0}", ball.x, ball.y, goal.x, goal.y );
 	}
 
-	/// <summary>
-	/// A leaderboard row, filled as the leaderboard fills it, shown once its picture has loaded.
-	/// </summary>
 	static void Row( int rank, string name, int score, float seconds, bool mine, string url )
 	{
-		TopTenUserUI row = new GameObject( "Row" ).AddComponent<TopTenUserUI>();
-		row.Rank = new GameObject( "Rank" ).AddComponent<UILabel>();
-		row.Name = new GameObject( "Name" ).AddComponent<UILabel>();
-		row.Score = new GameObject( "Score" ).AddComponent<UILabel>();
-		row.Time = new GameObject( "Time" ).AddComponent<UILabel>();
-		row.Image = new GameObject( "Picture" ).AddComponent<WebImageDisplay>();
-		UITexture picture = row.Image.gameObject.AddComponent<UITexture>();
-		row.Intialize( rank, name, score, seconds, mine, url );
-		for ( int i = 0; i < 1000 && picture.material == null; i++ )
-		{
-			Engine.Frame();
-			Thread.Sleep( 10 );
-		}
+		TopTenUserUI row = SoccerScene.ShowRow( rank, name, score, seconds, mine, url );
 		foreach ( UILabel label in new[] { row.Rank, row.Name, row.Score, row.Time } )
 		{
 			Console.WriteLine( "{0}: {1} {2}", label.name, label.text, label.color );
 		}
 		Console.WriteLine( "CloudManager.Rank: {0}", CloudManager.Rank );
-		Console.WriteLine( "picture: {0}", picture.material == null ? "not loaded" : ( (Texture2D)picture.material.mainTexture ).bytes.Length + " bytes" );
+		Material picture = row.Image.sprite.material;
+		Console.WriteLine( "picture: {0}", picture == null ? "not loaded" : ( (Texture2D)picture.mainTexture ).bytes.Length + " bytes" );
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -290,5 +291,28 @@ public class SoccerScene
 			}
 		}
 		return result;
+	}
+
+	/// <summary>
+	/// A leaderboard row, filled as the leaderboard fills it; frames run until its picture has
+	/// loaded, or ten seconds pass.
+	/// </summary>
+	public static TopTenUserUI ShowRow( int rank, string name, int score, float seconds, bool mine, string url )
+	{
+		TopTenUserUI row = Add<TopTenUserUI>( "Row" );
+		row.Rank = Add<UILabel>( "Rank" );
+		row.Name = Add<UILabel>( "Name" );
+		row.Score = Add<UILabel>( "Score" );
+		row.Time = Add<UILabel>( "Time" );
+		row.Image = Add<WebImageDisplay>( "Picture" );
+		row.Image.gameObject.AddComponent<UITexture>();
+		row.Intialize( rank, name, score, seconds, mine, url );
+		Engine.Frame();
+		for ( int i = 0; i < 1000 && row.Image.sprite.material == null; i++ )
+		{
+			Thread.Sleep( 10 );
+			Engine.Frame();
+		}
+		return row;
 	}
 }
