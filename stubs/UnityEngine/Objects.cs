@@ -24,6 +24,12 @@ namespace UnityEngine
 			Engine.Objects.Remove( o as GameObject );
 		}
 
+		public static T FindObjectOfType<T>() where T : Component
+		{
+			List<T> found = Engine.All<T>( false );
+			return found.Count > 0 ? found[0] : null;
+		}
+
 		/// <summary>
 		/// A new object with copies of the original's components, placed at position and rotation.
 		/// </summary>
