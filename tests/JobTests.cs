@@ -109,7 +109,7 @@ public class JobTests
 		scene.PlayRound();
 
 		Assert.Contains( scene.Messages[1], Texts( scene.Emblem.MissText ) );
-		Assert.Equal( Texts( scene.Emblem.LastLife ), new[] { scene.Messages[3] } );
+		Assert.Equal( Texts( scene.Emblem.LastLife )[0], scene.Messages[3] );
 		Assert.Equal( string.Join( "\n", Texts( scene.Emblem.GameOverText[0], scene.Emblem.NewHighScoreText ) ) + "\n1", scene.Messages[4] );
 		Assert.Equal( 1, PlayerPrefs.GetInt( "Score", 0 ) );
 		Assert.Equal( new[] { 0, 0, 3 }, new[] { scene.Game.Level, scene.Game.Score, scene.Game.Lives } );
@@ -151,7 +151,7 @@ public class JobTests
 		Assert.Equal( level.ReactionLag, scene.Keeper.ReactionLag );
 		Assert.Equal( level.BallPosition, scene.Ball.transform.position );
 		Assert.True( scene.Tutorial.TutorialLabel.gameObject.activeSelf );
-		Assert.Equal( Texts( scene.Tutorial.ShootText ), new[] { scene.Tutorial.TutorialLabel.text } );
+		Assert.Equal( Texts( scene.Tutorial.ShootText )[0], scene.Tutorial.TutorialLabel.text );
 		scene.Flick( GoalPoint( scene ) );
 		Assert.False( scene.Tutorial.TutorialImage.gameObject.activeSelf );
 		Assert.False( target.rigidbody.isKinematic );

@@ -84,11 +84,6 @@ namespace UnityEngine
 			currentVelocity = ( currentVelocity - omega * temp ) * decay;
 			return target + ( change + temp ) * decay;
 		}
-
-		public override string ToString()
-		{
-			return string.Format( System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z );
-		}
 	}
 
 	/// <summary>
