@@ -486,8 +486,9 @@ public class SoccerBall : MonoBehaviour
 	
 	public void SetMissed()
 	{
-		// Guards against repeated calls, so miss callbacks run at most once per shot.
-		if ( _missed )
+		// Guards against repeated calls and a shot that has already scored, so miss callbacks run
+		// at most once per shot and never after goal callbacks.
+		if ( _missed || _isGoal )
 		{
 			return;
 		}
@@ -654,7 +655,7 @@ public class SoccerBall : MonoBehaviour
 	void OnTriggerEnter( Collider other )
 	{
 		// A goal trigger counts only if the shot is not already a miss; leaving the field marks a
-		// miss.
+		// miss unless the shot has scored.
 		if ( !_missed && other.transform == SoccerGame.Instance().Goal.transform )
 		{
 			ScoreGoal();

@@ -84,11 +84,16 @@ public class JobTests
 		SoccerScene scene = Start( 1, 0 );
 		SoccerTarget target = UnityEngine.Object.FindObjectOfType<SoccerTarget>();
 		scene.Flick( SoccerScene.ScreenPoint( target.transform.position ) );
+		PlayUntil( scene, scene.Ball.IsGoal );
+		// Having scored, the ball rolls out of play beside the goal: still a goal, no life lost.
+		scene.Ball.transform.position = new Vector3( -5, 0.11f, 19.9f );
+		scene.Ball.rigidbody.velocity = new Vector3( 0, 0, 3 );
 
 		Assert.Equal( "goal", scene.PlayRound() );
 		Assert.True( target.Hit );
 		Assert.True( target.rigidbody.useGravity );
 		Assert.Equal( 2, scene.Game.Score );
+		Assert.Equal( 3, scene.Game.Lives );
 		Assert.Contains( scene.Messages.Single(), Texts( scene.Emblem.AwesomeText ) );
 	}
 
