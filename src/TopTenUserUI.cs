@@ -45,7 +45,7 @@ public class TopTenUserUI : MonoBehaviour {
 		// A null or empty URL keeps the current imageUrl.
 		if (!string.IsNullOrEmpty(imageUrl))
 		{
-			Image.imageUrl = imageUrl;
+			Image.SetImageUrl(imageUrl);
 		}
 		// Seconds to milliseconds, e.g. 3725.5 shows "01:02:05". Whole days are not shown.
 		System.TimeSpan t = new System.TimeSpan(0, 0, 0, 0, (int)(time * 1000f));

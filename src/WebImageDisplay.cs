@@ -6,8 +6,10 @@ public class WebImageDisplay : MonoBehaviour {
     public UITexture sprite;
     public string imageUrl = "http://tinyurl.com/cds23w5";
 
+	private bool _started;
+
     /// <summary>
-    /// imageUrl is read only here, so it must be set before Start runs.
+    /// Loads imageUrl; a later one is loaded by SetImageUrl.
     /// </summary>
     void Start () {
 		
@@ -20,7 +22,20 @@ public class WebImageDisplay : MonoBehaviour {
 			}
 		}
 
+		_started = true;
 		StartCoroutine(LoadImage(imageUrl));
+	}
+
+	/// <summary>
+	/// Sets imageUrl, and loads it now if Start has already run; else Start loads it.
+	/// </summary>
+	public void SetImageUrl(string url)
+	{
+		imageUrl = url;
+		if (_started)
+		{
+			StartCoroutine(LoadImage(imageUrl));
+		}
 	}
 
 	public IEnumerator LoadImage(string imageUrl)

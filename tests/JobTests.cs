@@ -198,20 +198,32 @@ public class JobTests
 		using HttpListener server = new HttpListener();
 		server.Prefixes.Add( url );
 		server.Start();
-		Task serve = server.GetContextAsync().ContinueWith( t =>
+		Func<int, Task> serve = bytes => server.GetContextAsync().ContinueWith( t =>
 		{
-			t.Result.Response.OutputStream.Write( new byte[321] );
+			t.Result.Response.OutputStream.Write( new byte[bytes] );
 			t.Result.Response.Close();
 		} );
 		SoccerScene.Build();
 
+		Task served = serve( 321 );
 		TopTenUserUI row = SoccerScene.ShowRow( 1, "Ana", 12, 3725.5f, true, url + "ana.png" );
-		await serve;
+		Func<int> picture = () => ( (Texture2D)row.Image.sprite.material.mainTexture ).bytes.Length;
+		await served;
 
 		Assert.Equal( "01:02:05", row.Time.text );
 		Assert.Equal( Color.yellow, row.Name.color );
 		Assert.Equal( 1, CloudManager.Rank );
-		Assert.Equal( 321, ( (Texture2D)row.Image.sprite.material.mainTexture ).bytes.Length );
+		Assert.Equal( 321, picture() );
+
+		// The row is filled again, as a refreshed leaderboard does: its new picture loads.
+		serve( 123 );
+		row.Intialize( 2, "Bo", 3, 10, false, url + "bo.png" );
+		for ( int i = 0; i < 1000 && picture() != 123; i++ )
+		{
+			System.Threading.Thread.Sleep( 10 );
+			Engine.Frame();
+		}
+		Assert.Equal( 123, picture() );
 	}
 
 	[Fact]
