@@ -43,6 +43,12 @@ public class WebImageDisplay : MonoBehaviour {
 		WWW loader = new WWW(imageUrl);
 		yield return loader;
 		
+		// A failed download keeps the old picture rather than showing the error placeholder.
+		if (!string.IsNullOrEmpty(loader.error))
+		{
+			yield break;
+		}
+		
 		Texture2D texture = loader.texture;
 		Shader shader = Shader.Find("Unlit/Transparent Colored");
 

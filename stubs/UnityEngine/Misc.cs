@@ -152,6 +152,7 @@ namespace UnityEngine
 		public WWW( string url ) { _download = _client.GetByteArrayAsync( url ); }
 
 		public bool isDone { get { return _download.IsCompleted; } }
+		public string error { get { return _download.IsFaulted ? _download.Exception.GetBaseException().Message : _download.IsCanceled ? "cancelled" : null; } }
 		public Texture2D texture { get { return new Texture2D( _download.IsCompletedSuccessfully ? _download.Result : new byte[0] ); } }
 	}
 
