@@ -43,8 +43,9 @@ public class WebImageDisplay : MonoBehaviour {
 		WWW loader = new WWW(imageUrl);
 		yield return loader;
 		
-		// A failed download keeps the old picture rather than showing the error placeholder.
-		if (!string.IsNullOrEmpty(loader.error))
+		// A failed download, or one that a newer imageUrl has replaced, keeps the current picture
+		// rather than showing the error placeholder or a stale one.
+		if (!string.IsNullOrEmpty(loader.error) || imageUrl != this.imageUrl)
 		{
 			yield break;
 		}
