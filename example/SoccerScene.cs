@@ -308,11 +308,19 @@ public class SoccerScene
 		row.Image.gameObject.AddComponent<UITexture>();
 		row.Intialize( rank, name, score, seconds, mine, url );
 		Engine.Frame();
-		for ( int i = 0; i < 1000 && row.Image.sprite.material == null; i++ )
+		Wait( 1000, () => row.Image.sprite.material != null );
+		return row;
+	}
+
+	/// <summary>
+	/// Frames while downloads run, ten milliseconds apart, until done or the frames are spent.
+	/// </summary>
+	public static void Wait( int frames, Func<bool> done )
+	{
+		for ( int i = 0; i < frames && !done(); i++ )
 		{
 			Thread.Sleep( 10 );
 			Engine.Frame();
 		}
-		return row;
 	}
 }

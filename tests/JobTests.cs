@@ -218,7 +218,7 @@ public class JobTests
 		// The row is filled again, as a refreshed leaderboard does: its new picture loads.
 		serve( 123 );
 		row.Intialize( 2, "Bo", 3, 10, false, url + "bo.png" );
-		Play( 1000, () => picture() == 123 );
+		SoccerScene.Wait( 1000, () => picture() == 123 );
 		Assert.Equal( 123, picture() );
 
 		// Filled again while the previous picture still downloads: that one, coming last, is not shown.
@@ -227,21 +227,11 @@ public class JobTests
 		HttpListenerContext old = await slow;
 		serve( 45 );
 		row.Intialize( 2, "Bo", 3, 10, false, url + "new.png" );
-		Play( 1000, () => picture() == 45 );
+		SoccerScene.Wait( 1000, () => picture() == 45 );
 		old.Response.OutputStream.Write( new byte[67] );
 		old.Response.Close();
-		Play( 50, () => false );
+		SoccerScene.Wait( 50, () => false );
 		Assert.Equal( 45, picture() );
-
-		// Frames while the downloads run, until done or the frames are spent.
-		void Play( int frames, Func<bool> done )
-		{
-			for ( int i = 0; i < frames && !done(); i++ )
-			{
-				System.Threading.Thread.Sleep( 10 );
-				Engine.Frame();
-			}
-		}
 	}
 
 	[Fact]
