@@ -17,11 +17,11 @@ public class TopTenUserUI : MonoBehaviour {
 	
 	}
 
-	public void Intialize(int rank, string name, int score, float time, bool isMin, string imageUrl)
+	public void Intialize(int rank, string name, int score, float time, bool isMine, string imageUrl)
 	{
-		// isMin marks the player's own row, which is highlighted and whose rank is stored in
+		// isMine marks the player's own row, which is highlighted and whose rank is stored in
 		// CloudManager.Rank.
-		if (isMin)
+		if (isMine)
 		{
 			Score.color = Color.yellow;
 			Rank.color = Color.yellow;
