@@ -105,12 +105,10 @@ public class SoccerBall : MonoBehaviour
 	private Vector3 CalculateInitialVelocity( Vector3 initialPosition, Vector3 targetPosition, Vector3 swerveTarget, float travelTime, out Vector3 swerveAcceleration )
 	{
 		
-		Vector3 forceDisplacement = swerveTarget - initialPosition;
+		Vector3 swerveDisplacement = swerveTarget - initialPosition;
 		
 		
-		Vector3 G = Physics.gravity;
-		
-		Vector3 initialVelocityXZ = ( forceDisplacement / (travelTime) ) - ( 0.5f * G * (travelTime ) );
+		Vector3 initialVelocity = ( swerveDisplacement / (travelTime) ) - ( 0.5f * Physics.gravity * (travelTime ) );
 		
 		
 	
@@ -118,13 +116,13 @@ public class SoccerBall : MonoBehaviour
 		
 		// From d = v*t + a*t*t/2 solved for a. Example: t = 0.3 and a 1 m sideways gap gives a = 1
 		// / (0.5 * 0.09), about 22.2 m/s².
-		swerveAcceleration = ( ( displacement / travelTime ) - initialVelocityXZ ) / ( 0.5f * travelTime );
+		swerveAcceleration = ( ( displacement / travelTime ) - initialVelocity ) / ( 0.5f * travelTime );
 		
 		// Only horizontal bend is applied; the vertical path is left to gravity and the launch
 		// velocity.
 		swerveAcceleration.y = 0;
 		
-		return initialVelocityXZ;
+		return initialVelocity;
 	}
 	
 	public void DoShot()
