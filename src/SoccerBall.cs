@@ -323,14 +323,10 @@ public class SoccerBall : MonoBehaviour
 				
 				
 				
-				Vector3 flickStart = _flickStart;
-				Vector3 flickEnd = _flickEnd;
-				
-				
 				float maxLeftSwerveValue = 0;
 				float maxRightSwerveValue = 0;
 				
-				Vector3 _swerveCenter = Vector3.zero;
+				Vector3 swerveCenter = Vector3.zero;
 				
 				_swerveState = 0;
 				
@@ -343,13 +339,13 @@ public class SoccerBall : MonoBehaviour
 					
 					
 					
-					float d = DistanceToLine( flickStart, flickEnd, p );
+					float d = DistanceToLine( _flickStart, _flickEnd, p );
 					
 					if ( d > MinSwerveThreshold )
 					{
 						
 						
-						if ( p.x > flickEnd.x )
+						if ( p.x > _flickEnd.x )
 						{
 							if ( d > maxRightSwerveValue )
 							{
@@ -359,7 +355,7 @@ public class SoccerBall : MonoBehaviour
 								
 								_swerveState = 1;	
 								
-								_swerveCenter = p;
+								swerveCenter = p;
 							}
 						}
 						else if ( d > maxLeftSwerveValue )
@@ -371,7 +367,7 @@ public class SoccerBall : MonoBehaviour
 							
 							_swerveState = -1;	
 							
-							_swerveCenter = p;
+							swerveCenter = p;
 							
 						}
 						
@@ -397,7 +393,7 @@ public class SoccerBall : MonoBehaviour
 				
 				if ( _swerveState != 0 )
 				{
-					Get3DMousePosition( game, _swerveCenter, ref _swerveTarget, false );
+					Get3DMousePosition( game, swerveCenter, ref _swerveTarget, false );
 					
 					
 					
