@@ -241,15 +241,15 @@ public class GoalKeeper : MonoBehaviour
 			{
 				ball.rigidbody.isKinematic = false;
 
-				Vector3 nseed = SoccerGame.Instance().Player.transform.position - transform.position;
+				Vector3 throwDirection = SoccerGame.Instance().Player.transform.position - transform.position;
 				// A fixed y of 3 before normalising gives the throw its upward arc toward the
 				// player.
-				nseed.y = 3.0f;
-				nseed.Normalize();
+				throwDirection.y = 3.0f;
+				throwDirection.Normalize();
 				// Moving the ball one unit along the throw direction first keeps it clear of the
 				// hands.
-				ball.transform.position += nseed;
-				ball.rigidbody.velocity = nseed * 20.0f;
+				ball.transform.position += throwDirection;
+				ball.rigidbody.velocity = throwDirection * 20.0f;
 				ball.rigidbody.angularVelocity = new Vector3(5.2f, 5.2f, 5.2f);
 			}
 		}
