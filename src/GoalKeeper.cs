@@ -207,7 +207,7 @@ public class GoalKeeper : MonoBehaviour
 				{
 					_animator.speed = 1.0f;
 					
-					_animator.MatchTarget(  new Vector3(0, _blockTarget.LeftFootGroundY, 0.0f), Quaternion.identity, AvatarTarget.LeftFoot,  new MatchTargetWeightMask( new Vector3(0,1,0), 0), _blockTarget.MatchGroundStart, _blockTarget.MatchGroundEnd);
+					_animator.MatchTarget(  new Vector3(0, _blockTarget.LeftFootGroundY, 0.0f), Quaternion.identity, AvatarTarget.LeftFoot,  new MatchTargetWeightMask( Vector3.up, 0), _blockTarget.MatchGroundStart, _blockTarget.MatchGroundEnd);
 				}
 				else if(info.normalizedTime <= _blockTarget.MatchTargetEnd)
 				{
