@@ -78,7 +78,7 @@ public class SoccerEmblem : MonoBehaviour
 			Vector3 eulerAngles = transform.eulerAngles;
 			eulerAngles.z = Random.Range( 0f, 15f );
 			transform.eulerAngles = eulerAngles;
-			GetComponent<UITexture>().color = new Color( 1, 1, 1, 1 );
+			GetComponent<UITexture>().color = Color.white;
 			// Starts at zero scale so the scale tween grows the emblem from nothing.
 			transform.localScale = new Vector3( 0, 0, 1 );
 			GetComponent<TweenAlpha>().ResetToBeginning();
@@ -120,7 +120,7 @@ public class SoccerEmblem : MonoBehaviour
 			transform.eulerAngles = eulerAngles;
 			Cup.enabled = false;
 				
-			GetComponent<UITexture>().color = new Color( 1, 1, 1, 1 );
+			GetComponent<UITexture>().color = Color.white;
 			transform.localScale = new Vector3( 0, 0, 1 );
 			
 			GetComponent<TweenAlpha>().ResetToBeginning();
