@@ -90,9 +90,7 @@ public class SoccerPlayer : MonoBehaviour
         AnimatorStateInfo lCurrentStateInfo = _animator.GetCurrentAnimatorStateInfo(0);
 
         // Only reset after the ball was struck and the kicker is back in Idle.
-        bool lShouldTimeout = lCurrentStateInfo.IsTag("Idle") && _didShot;
-
-        return (lShouldTimeout);
+        return lCurrentStateInfo.IsTag("Idle") && _didShot;
     }
 
     public void Reset()
