@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules and branches that the jobs rest on.
+/// The rules and branches that the game rests on.
 /// </summary>
 public class RuleTests
 {
@@ -29,7 +29,7 @@ public class RuleTests
 	[InlineData( 0, 2.3f, 0, 1 )]       // covered by none: the nearest
 	public void KeeperBlocksWithTheFirstCoveringTargetElseTheNearest( float x, float y, int animationX, int animationY )
 	{
-		Animator keeper = Block( JobTests.Start(), x, y, 0.25f, 10 );
+		Animator keeper = Block( GameTests.Start(), x, y, 0.25f, 10 );
 
 		Assert.Equal( animationX, keeper.GetInteger( "X" ) );
 		Assert.Equal( animationY, keeper.GetInteger( "Y" ) );
@@ -41,13 +41,13 @@ public class RuleTests
 	[InlineData( 1, 10, 1 )]      // below: the minimum
 	public void KeeperAnimationSpeedMeetsTheBallWithinItsLimits( float reactionLag, float ballSpeed, float speed )
 	{
-		Assert.Equal( speed, Block( JobTests.Start(), 0, 1.2f, reactionLag, ballSpeed ).speed, 3 );
+		Assert.Equal( speed, Block( GameTests.Start(), 0, 1.2f, reactionLag, ballSpeed ).speed, 3 );
 	}
 
 	[Fact]
 	public void AimIsCappedSidewaysAndUpwardAndNeverBelowTheBall()
 	{
-		SoccerScene scene = JobTests.Start();
+		SoccerScene scene = GameTests.Start();
 		SoccerGame game = scene.Game;
 		Vector3 target = Vector3.zero;
 
@@ -62,9 +62,9 @@ public class RuleTests
 	[Fact]
 	public void NewHighScoreLineShowsOnlyWhenTheStoredScoreIsBeaten()
 	{
-		SoccerScene scene = JobTests.Start();
-		scene.Flick( JobTests.GoalPoint( scene ) );
-		JobTests.PlayUntil( scene, scene.Ball.IsGoal );
+		SoccerScene scene = GameTests.Start();
+		scene.Flick( GameTests.GoalPoint( scene ) );
+		GameTests.PlayUntil( scene, scene.Ball.IsGoal );
 		string line = SoccerEmblem.GetFinalLocalizedString( scene.Emblem.NewHighScoreText );
 
 		PlayerPrefs.SetInt( "Score", 1 );

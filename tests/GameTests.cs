@@ -10,9 +10,9 @@ using Xunit;
 [assembly: CollectionBehavior( DisableTestParallelization = true )]
 
 /// <summary>
-/// One test a job, through the example's scene and swipes.
+/// One test for each part of the game, through the example's scene and swipes.
 /// </summary>
-public class JobTests
+public class GameTests
 {
 	internal static SoccerScene Start( params int[] levels )
 	{
